@@ -5,7 +5,7 @@ namespace RPGcode
     using Borland.Vcl.Units;
     using System;
     
-    public class TMap : IDisposable
+    public partial class TMap : IDisposable
     {
         private const int SrcAndMode = 0x8800C6;
         private const int SrcPaintMode = 0xEE0086;

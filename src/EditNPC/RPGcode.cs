@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 namespace RPGcode
 {
 	[TUnitName("RPGcode")]
-	public class TParty : System.IDisposable
+	public partial class TParty : System.IDisposable
 	{
 		internal int Members;
 		internal ushort Gold;

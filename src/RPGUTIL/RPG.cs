@@ -16,6 +16,8 @@ namespace RPGcode
         [System.Runtime.InteropServices.ComVisibleAttribute(false)]
         public partial class b : TForm.__n5b1e0a34e8ae09a62a0eb5a3
         {
+            public static TRPG.b m;
+
             public b()
             {
                 FInstanceTypeHandle = typeof(TRPG).TypeHandle;
@@ -55,6 +57,8 @@ namespace RPGcode
         [System.Runtime.InteropServices.ComVisibleAttribute(false)]
         public partial class c : Borland.Delphi.__na21253d601aa31a4612b438b
         {
+            public static TMap.c n;
+
             public c()
             {
                 FInstanceTypeHandle = typeof(TMap).TypeHandle;
@@ -80,6 +84,8 @@ namespace RPGcode
         [System.Runtime.InteropServices.ComVisibleAttribute(false)]
         public partial class d : Borland.Delphi.__na21253d601aa31a4612b438b
         {
+            public static TParty.d o;
+
             public d()
             {
                 FInstanceTypeHandle = typeof(TParty).TypeHandle;
@@ -105,6 +111,8 @@ namespace RPGcode
         [System.Runtime.InteropServices.ComVisibleAttribute(false)]
         public partial class e : Borland.Delphi.__na21253d601aa31a4612b438b
         {
+            public static TChar.e p;
+
             public e()
             {
                 FInstanceTypeHandle = typeof(TChar).TypeHandle;
@@ -121,6 +129,18 @@ namespace RPGcode
                 object instance = new TChar(CCharInfo, CXP, CAttributes, CLevels, CEquipment);
                 return instance;
             }
+        }
+    }
+    /// <summary>
+    ///   <para>The console questions that MECreateObjectButtonClick asks in turn.</para>
+    /// </summary>
+    internal sealed class a
+    {
+        public static System.String[] QArray;
+
+        static a()
+        {
+            QArray = new System.String[] { "Object name:", "Object image:", "Object action (1 = talk):", "Object message:" };
         }
     }
 }

@@ -6,7 +6,7 @@ namespace RPGcode
 
 {
     [TUnitName("RPGcode")]
-    public class TRPG : TForm
+    public partial class TRPG : TForm
     {
 		public TButton AddXPButton;
 		public TTabControl SideBarTabControl;
@@ -56,6 +56,10 @@ namespace RPGcode
 		public TButton Button1123;
 
         public TRPG(System.ComponentModel.Component AOwner) : base(AOwner)
+        {
+        }
+
+        public TRPG(System.ComponentModel.Component AOwner, System.Int32 Dummy, Borland.Vcl.__n42ae3995bb5a27f8201ec102 CreateMode) : base(AOwner, Dummy, CreateMode)
         {
         }
 
