@@ -60,7 +60,8 @@ namespace Borland.Vcl
         public int Top { get { return C.Top; } set { C.Top = value; } }
         public int Width { get { return C.Width; } set { C.Width = value; } }
         public int Height { get { return C.Height; } set { C.Height = value; } }
-        public bool Visible { get { return C.Visible; } set { C.Visible = value; } }
+        public bool Visible { get { return visible; } set { C.Visible = visible = value; } }
+        private bool visible = true;
         public bool Enabled { get { return C.Enabled; } set { C.Enabled = value; } }
         public string Caption { get { return C.Text; } set { C.Text = value; } }
         public uint Handle => Handles.Of(this);
