@@ -20,24 +20,22 @@ namespace Borland.Vcl
 
     public enum TShortCut : ushort { }
 
-    public enum TMouseButton { mbLeft, mbRight, mbMiddle }
+    public enum TMouseButton { }
 
     [Flags]
-    public enum TGridDrawState { gdSelected = 1 }
+    public enum TGridDrawState { }
 
     [Flags]
     public enum TOwnerDrawState { odSelected = 1 }
 
-    public enum TScrollStyle { ssNone, ssHorizontal, ssVertical, ssBoth }
+    public enum TScrollStyle { ssNone, ssHorizontal, ssVertical }
 
-    public enum TCloseAction { caNone, caHide, caFree, caMinimize }
+    public enum TCloseAction { caNone, caHide, caFree }
 
     public struct TWMHotKey
     {
         public int Msg;
         public int HotKey;
-        public int Unused;
-        public int Result;
     }
 
     public delegate void TNotifyEvent(object Sender);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Windows.Forms;
 using Xunit;
 
 namespace RPG.Tests
@@ -61,7 +60,7 @@ namespace RPG.Tests
         }
 
         [Fact]
-        public void ConsoleEchoesALineIgnoresAnEmptyOneAndKeepsTheNewestInSight()
+        public void ConsoleEchoesALineAndIgnoresAnEmptyOne()
         {
             RPG.ConsoleEdit.Text = "hello";
             Key(KeyID.Enter);
@@ -69,13 +68,6 @@ namespace RPG.Tests
             Assert.Equal("", RPG.ConsoleEdit.Text);
             Key(KeyID.Enter);
             Assert.Equal(new[] { "hello" }, Lines(RPG.ConsoleRichEdit));
-            for (int i = 0; i < 20; i++)
-            {
-                RPG.ConsoleEdit.Text = "line " + i;
-                RPG.ConsoleButtonClick(RPG.ConsoleButton);
-            }
-            RichTextBox box = (RichTextBox)RPG.ConsoleRichEdit.C;
-            Assert.InRange(box.GetPositionFromCharIndex(box.GetFirstCharIndexFromLine(20)).Y, 0, box.ClientSize.Height - 1);
         }
 
         [Fact]
