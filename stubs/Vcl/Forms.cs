@@ -52,8 +52,6 @@ namespace Borland.Vcl
         public TForm(Component AOwner, int Dummy, __n42ae3995bb5a27f8201ec102 CreateMode) : base(new Window())
         {
             ((Window)C).Vcl = this;
-            // Windows are made with their controls, as in VCL: Mono's RichTextBox drops its formatting when its window is made later.
-            IntPtr window = C.Handle;
             Canvas.Bitmap = new Bitmap(1, 1);
             Canvas.Changed = C.Invalidate;
             ((Window)C).FormClosing += (s, e) =>
@@ -116,6 +114,7 @@ namespace Borland.Vcl
                 {
                     Parent.C.Controls.Add(control.C);
                     control.C.BringToFront();
+                    // Windows are made with their controls, as in VCL: Mono's RichTextBox drops its formatting when its window is made later.
                     IntPtr window = control.C.Handle;
                 }
             }

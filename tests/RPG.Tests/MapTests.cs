@@ -27,7 +27,7 @@ namespace RPG.Tests
             NewMap("Field", "5", "4");
             Key(KeyID.Right);
             Key(KeyID.Door);
-            NewMapWarp("Town", "1", "1");
+            Warp("Town", "1", "1");
             Key(KeyID.Down);
             CreateObject("Guard", "NPC1D", "1", "Halt!");
             RPG.MEFileNameEdit.Text = "Field";
@@ -49,7 +49,7 @@ namespace RPG.Tests
             Assert.Equal(new object[] { "Guard", "NPC1D", 1, 1, 1, "Halt!" }, new object[] { guard.Name, guard.Image, guard.Loc.X, guard.Loc.Y, guard.Action, guard.CMessage });
         }
 
-        private void NewMapWarp(string Name, string X, string Y)
+        private void Warp(string Name, string X, string Y)
         {
             RPG.MEFileNameEdit.Text = Name;
             RPG.MESizeXEdit.Text = X;
@@ -110,22 +110,22 @@ namespace RPG.Tests
         {
             NewMap("Yard", "3", "3");
             RPG.MEEnableCheckBox.Checked = true;
-            NewMapWarp("Town", "1", "1");
-            NewMapWarp("Cave", "2", "2");
+            Warp("Town", "1", "1");
+            Warp("Cave", "2", "2");
             TWarp warp = Assert.Single(Map.Warps);
             Assert.Equal("Cave", warp.DestMap);
             Assert.Equal(2, warp.DestLoc.Y);
             Key(KeyID.Right);
-            NewMapWarp("Town", "1", "1");
+            Warp("Town", "1", "1");
             RPG.MEWarpListButtonClick(RPG.MEWarpListButton);
             Assert.Equal("[1]: Loc(1,0) Dest: Town (1,1)", LastLine);
             Key(KeyID.Left);
-            NewMapWarp("", "0", "0");
+            Warp("", "0", "0");
             warp = Assert.Single(Map.Warps);
             Assert.Equal(1, warp.Loc.X);
             Assert.Equal("Town", warp.DestMap);
             Key(KeyID.Right);
-            NewMapWarp("", "0", "0");
+            Warp("", "0", "0");
             Assert.Empty(Map.Warps);
         }
 
@@ -134,7 +134,7 @@ namespace RPG.Tests
         {
             NewMap("Yard", "3", "3");
             Key(KeyID.Right);
-            NewMapWarp("Town", "1", "1");
+            Warp("Town", "1", "1");
             RPG.MEEnableCheckBox.Checked = true;
             Key(KeyID.Left);
             Key(KeyID.Right);
