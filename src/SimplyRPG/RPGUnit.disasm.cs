@@ -319,7 +319,8 @@ namespace RPGcode
             TGridDrawState State
             ) {
             TIniFile tmpIni = null;
-            TItem tmpItem = RPGcode.Units.RPGcode.Party.Inventory[ARow];
+            TEquipment tmpEqp = RPGcode.Units.RPGcode.Party.Character[0].Equipment;
+            TItem tmpItem = new[] { tmpEqp.RHand, tmpEqp.LHand, tmpEqp.Head, tmpEqp.Body, tmpEqp.Arms, tmpEqp.Legs }[ARow];
             if (ACol == 1)
             {
                 if (Borland.Delphi.Units.System.__n5c13c701d68c16d38d30a747(tmpItem.ItemType, "Sword") == 0)

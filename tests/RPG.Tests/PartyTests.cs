@@ -117,6 +117,7 @@ namespace RPG.Tests
             Assert.True(RPG.EquipmentStringGrid.Visible);
             RPG.EquipmentStringGrid.C.DrawToBitmap(grid, new Rectangle(Point.Empty, grid.Size));
             AssertColor(192, 192, 192, grid.GetPixel(61 + 12, 12));
+            AssertColor(255, 255, 255, grid.GetPixel(61 + 12, 12 + 33));
         }
 
         [Fact]
