@@ -55,7 +55,7 @@ namespace RPGcode
 						ref byte[] Arr = ref CharInfo.Name;
 						byte[] Buffer = new byte[256];
 						byte[] Bytes = System.Text.Encoding.Default.GetBytes(tempIni.ReadString(S, "Name", ""));
-						int Len = System.Math.Min(Bytes.Length, 255);
+						int Len = System.Math.Min(Bytes.Length, 24);
 						Buffer[0] = (byte)Len;
 						System.Array.Copy(Bytes, 0, Buffer, 1, Len);
 						System.Array.Copy(Buffer, 0, Arr, 0, 25);
@@ -78,7 +78,7 @@ namespace RPGcode
 					XP.REarth = ((uint)(tempIni.ReadInteger(S, "REarth", 0)));
 					Att.HPQ = ((ushort)(tempIni.ReadInteger(S, "HPQ", 0)));
 					Att.MPQ = ((ushort)(tempIni.ReadInteger(S, "MPQ", 0)));
-					Lvl.Unassigned = ((ushort)(tempIni.ReadInteger(S, "Unassigned", 0)));
+					Lvl.Unassigned = ((ushort)(tempIni.ReadInteger(S, "LUnassigned", 0)));
 					Lvl.Knight = ((ushort)(tempIni.ReadInteger(S, "Knight", 0)));
 					Lvl.Ninja = ((ushort)(tempIni.ReadInteger(S, "Ninja", 0)));
 					Lvl.Archer = ((ushort)(tempIni.ReadInteger(S, "Archer", 0)));
