@@ -159,6 +159,7 @@ namespace RPGcode
                     RPGcode.Units.RPGcode.Party.Location = Warps[I].DestLoc;
                     Dispose();
                     RPGcode.Units.RPGcode.Map = new TMap("Data\\Maps\\" + RPGcode.Units.RPGcode.Party.Map + ".map");
+                    break;
                 }
         }
         
@@ -342,56 +343,58 @@ namespace RPGcode
                 TFileStream Input = new TFileStream(FileName, FileModeOpenRead);
                 TReader Reader = new TReader(Input, 0x4000);
                 
-                Reader.ReadListBegin();
-                AreaName = Reader.ReadString();
-                MapSize.X = Reader.ReadInteger();
-                MapSize.Y = Reader.ReadInteger();
+                try {
+                    Reader.ReadListBegin();
+                    AreaName = Reader.ReadString();
+                    MapSize.X = Reader.ReadInteger();
+                    MapSize.Y = Reader.ReadInteger();
                 
-                Screen.Width = Grid.Right;
-                Screen.Height = Grid.Bottom;
+                    Screen.Width = Grid.Right;
+                    Screen.Height = Grid.Bottom;
                 
-                Buffer.Width = Tile.Right * MapSize.X;
-                Buffer.Height = Tile.Bottom * MapSize.Y;
+                    Buffer.Width = Tile.Right * MapSize.X;
+                    Buffer.Height = Tile.Bottom * MapSize.Y;
                 
-                Tiles = new RPGcode.TTiles[MapSize.X < 0 ? 0 : MapSize.X][];
-                for (X = 0; X <= (MapSize.X - 1); X += 1)
-                    Tiles[X] = new RPGcode.TTiles[MapSize.Y < 0 ? 0 : MapSize.Y];
+                    Tiles = new RPGcode.TTiles[MapSize.X < 0 ? 0 : MapSize.X][];
+                    for (X = 0; X <= (MapSize.X - 1); X += 1)
+                        Tiles[X] = new RPGcode.TTiles[MapSize.Y < 0 ? 0 : MapSize.Y];
                 
-                for (Y = 0; Y <= (MapSize.Y - 1); Y += 1)
-                    for (X = 0; X <= (MapSize.X - 1); X += 1) {
-                        Tiles[X][Y].Image = Reader.ReadString();
-                        Tiles[X][Y].TType = Reader.ReadInteger();
+                    for (Y = 0; Y <= (MapSize.Y - 1); Y += 1)
+                        for (X = 0; X <= (MapSize.X - 1); X += 1) {
+                            Tiles[X][Y].Image = Reader.ReadString();
+                            Tiles[X][Y].TType = Reader.ReadInteger();
+                        }
+                
+                    int WarpCount = Reader.ReadInteger();
+                    Warps = new RPGcode.TWarp[WarpCount < 0 ? 0 : WarpCount];
+                
+                    for (I = 0; I <= (Warps != null ? Warps.Length - 1 : -1); I += 1) {
+                        Warps[I].Loc.X = Reader.ReadInteger();
+                        Warps[I].Loc.Y = Reader.ReadInteger();
+                        Warps[I].DestMap = Reader.ReadString();
+                        Warps[I].DestLoc.X = Reader.ReadInteger();
+                        Warps[I].DestLoc.Y = Reader.ReadInteger();
                     }
                 
-                int WarpCount = Reader.ReadInteger();
-                Warps = new RPGcode.TWarp[WarpCount < 0 ? 0 : WarpCount];
+                    int ObjectCount = Reader.ReadInteger();
+                    MapObjects = new RPGcode.TMapObject[ObjectCount < 0 ? 0 : ObjectCount];
                 
-                for (I = 0; I <= (Warps != null ? Warps.Length - 1 : -1); I += 1) {
-                    Warps[I].Loc.X = Reader.ReadInteger();
-                    Warps[I].Loc.Y = Reader.ReadInteger();
-                    Warps[I].DestMap = Reader.ReadString();
-                    Warps[I].DestLoc.X = Reader.ReadInteger();
-                    Warps[I].DestLoc.Y = Reader.ReadInteger();
+                    for (I = 0; I <= (MapObjects != null ? MapObjects.Length - 1 : -1); I += 1) {
+                        MapObjects[I].Name = Reader.ReadString();
+                        MapObjects[I].Image = Reader.ReadString();
+                        MapObjects[I].Loc.X = Reader.ReadInteger();
+                        MapObjects[I].Loc.Y = Reader.ReadInteger();
+                        MapObjects[I].Action = Reader.ReadInteger();
+                        MapObjects[I].CMessage = Reader.ReadString();
+                    }
+                
+                    Reader.ReadListEnd();
+                
+                    RPGcode.Units.RPGcode.RPG.ConsoleRichEdit.Lines.Add("Area: " + AreaName);
+                } finally {
+                    Reader.Destroy();
+                    Input.Destroy();
                 }
-                
-                int ObjectCount = Reader.ReadInteger();
-                MapObjects = new RPGcode.TMapObject[ObjectCount < 0 ? 0 : ObjectCount];
-                
-                for (I = 0; I <= (MapObjects != null ? MapObjects.Length - 1 : -1); I += 1) {
-                    MapObjects[I].Name = Reader.ReadString();
-                    MapObjects[I].Image = Reader.ReadString();
-                    MapObjects[I].Loc.X = Reader.ReadInteger();
-                    MapObjects[I].Loc.Y = Reader.ReadInteger();
-                    MapObjects[I].Action = Reader.ReadInteger();
-                    MapObjects[I].CMessage = Reader.ReadString();
-                }
-                
-                Reader.ReadListEnd();
-                
-                RPGcode.Units.RPGcode.RPG.ConsoleRichEdit.Lines.Add("Area: " + AreaName);
-                
-                Reader.Destroy();
-                Input.Destroy();
             }
             
             DrawBuffer();
