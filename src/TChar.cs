@@ -81,26 +81,26 @@ namespace RPGcode
         
         public ushort LUnassigned { get { return Levels.Unassigned; } }
         
-        public ushort Knight { get { return Levels.Knight; } set { Levels.Knight += value; Calculate(); } }
-        public ushort Ninja { get { return Levels.Ninja; } set { Levels.Ninja += value; Calculate(); } }
-        public ushort Archer { get { return Levels.Archer; } set { Levels.Archer += value; Calculate(); } }
-        public ushort Thief { get { return Levels.Thief; } set { Levels.Thief += value; Calculate(); } }
-        public ushort White { get { return Levels.White; } set { Levels.White += value; Calculate(); } }
-        public ushort Black { get { return Levels.Black; } set { Levels.Black += value; Calculate(); } }
+        public ushort Knight { get { return Levels.Knight; } set { if (value > Levels.Unassigned) return; Levels.Knight += value; Calculate(); } }
+        public ushort Ninja { get { return Levels.Ninja; } set { if (value > Levels.Unassigned) return; Levels.Ninja += value; Calculate(); } }
+        public ushort Archer { get { return Levels.Archer; } set { if (value > Levels.Unassigned) return; Levels.Archer += value; Calculate(); } }
+        public ushort Thief { get { return Levels.Thief; } set { if (value > Levels.Unassigned) return; Levels.Thief += value; Calculate(); } }
+        public ushort White { get { return Levels.White; } set { if (value > Levels.Unassigned) return; Levels.White += value; Calculate(); } }
+        public ushort Black { get { return Levels.Black; } set { if (value > Levels.Unassigned) return; Levels.Black += value; Calculate(); } }
         
         public uint XPUnassigned { get { return XP.Unassigned; } set { XP.Unassigned += value; Calculate(); } }
         
-        public uint HP { get { return XP.HP; } set { XP.Unassigned -= value; XP.HP += value; Calculate(); } }
-        public uint MP { get { return XP.MP; } set { XP.Unassigned -= value; XP.MP += value; Calculate(); } }
-        public uint Strength { get { return XP.Strength; } set { XP.Unassigned -= value; XP.Strength += value; Calculate(); } }
-        public uint Coordination { get { return XP.Coordination; } set { XP.Unassigned -= value; XP.Coordination += value; Calculate(); } }
-        public uint Focus { get { return XP.Focus; } set { XP.Unassigned -= value; XP.Focus += value; Calculate(); } }
-        public uint Agility { get { return XP.Agility; } set { XP.Unassigned -= value; XP.Agility += value; Calculate(); } }
-        public uint Quickness { get { return XP.Quickness; } set { XP.Unassigned -= value; XP.Quickness += value; Calculate(); } }
-        public uint RFire { get { return XP.RFire; } set { XP.Unassigned -= value; XP.RFire += value; Calculate(); } }
-        public uint RIce { get { return XP.RIce; } set { XP.Unassigned -= value; XP.RIce += value; Calculate(); } }
-        public uint RLightning { get { return XP.RLightning; } set { XP.Unassigned -= value; XP.RLightning += value; Calculate(); } }
-        public uint REarth { get { return XP.REarth; } set { XP.Unassigned -= value; XP.REarth += value; Calculate(); } }
+        public uint HP { get { return XP.HP; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.HP += value; Calculate(); } }
+        public uint MP { get { return XP.MP; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.MP += value; Calculate(); } }
+        public uint Strength { get { return XP.Strength; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.Strength += value; Calculate(); } }
+        public uint Coordination { get { return XP.Coordination; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.Coordination += value; Calculate(); } }
+        public uint Focus { get { return XP.Focus; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.Focus += value; Calculate(); } }
+        public uint Agility { get { return XP.Agility; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.Agility += value; Calculate(); } }
+        public uint Quickness { get { return XP.Quickness; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.Quickness += value; Calculate(); } }
+        public uint RFire { get { return XP.RFire; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.RFire += value; Calculate(); } }
+        public uint RIce { get { return XP.RIce; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.RIce += value; Calculate(); } }
+        public uint RLightning { get { return XP.RLightning; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.RLightning += value; Calculate(); } }
+        public uint REarth { get { return XP.REarth; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.REarth += value; Calculate(); } }
         
         public RPGcode.TItem RHand { set { Equipment.RHand = value; } }
         public RPGcode.TItem LHand { set { Equipment.LHand = value; } }
