@@ -1,4 +1,4 @@
-/* Stand-in for the user32.dll and kernel32.dll entry points that src/RPG/RPG.cs imports.
+/* Stand-in for the user32.dll and kernel32.dll entry points that src/RPGProj.cs imports.
    Each hands its arguments on to the managed function that the VCL.NET stand-in
    (stubs/Vcl/WinApi.cs) registers with SetHandler; the work is done there. */
 #include <stdint.h>
