@@ -14,29 +14,29 @@ namespace RPGcode
     {
         [CLSCompliant(false)]
         [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-        public partial class b : TForm.__n5b1e0a34e8ae09a62a0eb5a3
+        public partial class MetaTRPG : TForm.MetaTForm
         {
-            public static TRPG.b m;
+            public static new TRPG.MetaTRPG Instance;
 
-            public b()
+            public MetaTRPG()
             {
                 FInstanceTypeHandle = typeof(TRPG).TypeHandle;
-                FClassParent = TForm.__n5b1e0a34e8ae09a62a0eb5a3.__nb235c1e93c71e7796b98d39c;
+                FClassParent = TForm.MetaTForm.Instance;
             }
             
-            static b()
+            static MetaTRPG()
             {
-                m = new TRPG.b();
+                Instance = new TRPG.MetaTRPG();
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TRPG).TypeHandle);
             }
             
-            public override object __n44d8890f883820620ec58307(System.ComponentModel.Component AOwner)
+            public override object Create(System.ComponentModel.Component AOwner)
             {
                 object instance = new TRPG(AOwner);
                 return instance;
             }
 
-            public override object __n031d950c2947446590b0e203(System.ComponentModel.Component AOwner, [DefaultParameterValue(0)] System.Int32 Dummy, [DefaultParameterValue(default(Borland.Vcl.__n42ae3995bb5a27f8201ec102))] [In] Borland.Vcl.__n42ae3995bb5a27f8201ec102 CreateMode)
+            public override object CreateNew(System.ComponentModel.Component AOwner, [DefaultParameterValue(0)] System.Int32 Dummy, [DefaultParameterValue(default(Borland.Vcl.TCreateMode))] [In] Borland.Vcl.TCreateMode CreateMode)
             {
                 object instance = new TRPG(AOwner, Dummy, CreateMode);
                 return instance;
@@ -55,22 +55,22 @@ namespace RPGcode
     {
         [CLSCompliant(false)]
         [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-        public partial class c : Borland.Delphi.__na21253d601aa31a4612b438b
+        public partial class MetaTMap : Borland.Delphi.TClass
         {
-            public static TMap.c n;
+            public static TMap.MetaTMap Instance;
 
-            public c()
+            public MetaTMap()
             {
                 FInstanceTypeHandle = typeof(TMap).TypeHandle;
             }
             
-            static c()
+            static MetaTMap()
             {
-                n = new TMap.c();
+                Instance = new TMap.MetaTMap();
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TMap).TypeHandle);
             }
             
-            public virtual object __n44d8890f883820620ec58307(System.String FileName)
+            public virtual object Create(System.String FileName)
             {
                 object instance = new TMap(FileName);
                 return instance;
@@ -82,22 +82,22 @@ namespace RPGcode
     {
         [CLSCompliant(false)]
         [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-        public partial class d : Borland.Delphi.__na21253d601aa31a4612b438b
+        public partial class MetaTParty : Borland.Delphi.TClass
         {
-            public static TParty.d o;
+            public static TParty.MetaTParty Instance;
 
-            public d()
+            public MetaTParty()
             {
                 FInstanceTypeHandle = typeof(TParty).TypeHandle;
             }
             
-            static d()
+            static MetaTParty()
             {
-                o = new TParty.d();
+                Instance = new TParty.MetaTParty();
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TParty).TypeHandle);
             }
             
-            public virtual object __n44d8890f883820620ec58307(System.String Save)
+            public virtual object Create(System.String Save)
             {
                 object instance = new TParty(Save);
                 return instance;
@@ -109,22 +109,22 @@ namespace RPGcode
     {
         [CLSCompliant(false)]
         [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-        public partial class e : Borland.Delphi.__na21253d601aa31a4612b438b
+        public partial class MetaTChar : Borland.Delphi.TClass
         {
-            public static TChar.e p;
+            public static TChar.MetaTChar Instance;
 
-            public e()
+            public MetaTChar()
             {
                 FInstanceTypeHandle = typeof(TChar).TypeHandle;
             }
             
-            static e()
+            static MetaTChar()
             {
-                p = new TChar.e();
+                Instance = new TChar.MetaTChar();
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TChar).TypeHandle);
             }
 
-            public virtual object __n44d8890f883820620ec58307(TCharInfo CCharInfo, TXP CXP, TAttributes CAttributes, TLevels CLevels, TEquipment CEquipment)
+            public virtual object Create(TCharInfo CCharInfo, TXP CXP, TAttributes CAttributes, TLevels CLevels, TEquipment CEquipment)
             {
                 object instance = new TChar(CCharInfo, CXP, CAttributes, CLevels, CEquipment);
                 return instance;
@@ -134,11 +134,11 @@ namespace RPGcode
     /// <summary>
     ///   <para>The console questions that MECreateObjectButtonClick asks in turn.</para>
     /// </summary>
-    internal sealed class a
+    internal sealed class ObjectQuestions
     {
         public static System.String[] QArray;
 
-        static a()
+        static ObjectQuestions()
         {
             QArray = new System.String[] { "Object name:", "Object image:", "Object action (1 = talk):", "Object message:" };
         }

@@ -174,7 +174,7 @@ namespace RPGProj.Units
         {
             Borland.Vcl.Units.Forms.Application.Initialize();
             Borland.Vcl.TApplication application = Borland.Vcl.Units.Forms.Application;
-            RPGcode.TRPG.b formClass = RPGcode.TRPG.b.m;
+            RPGcode.TRPG.MetaTRPG formClass = RPGcode.TRPG.MetaTRPG.Instance;
             object form = RPGcode.Units.RPGcode.RPG;
             application.CreateForm(formClass, ref form);
             RPGcode.Units.RPGcode.RPG = form as RPGcode.TRPG;

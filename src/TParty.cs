@@ -141,51 +141,51 @@ namespace RPGcode
 			TObjectHelper.Free(this);
 		}
 
-		[return:TAliasType(typeof(Borland.Delphi.__na21253d601aa31a4612b438b))]
-		public Borland.Delphi.__na21253d601aa31a4612b438b ClassType()
+		[return:TAliasType(typeof(Borland.Delphi.TClass))]
+		public Borland.Delphi.TClass ClassType()
 		{
 			return TObjectHelper.ClassType(this);
 		}
 
 		[TMethod(4u)]
-		public static string ClassName(Borland.Delphi.__na21253d601aa31a4612b438b Self)
+		public static string ClassName(Borland.Delphi.TClass Self)
 		{
 			return TObjectHelper.ClassName(Self);
 		}
 
 		[TMethod(4u)]
-		public static bool ClassNameIs(Borland.Delphi.__na21253d601aa31a4612b438b Self, [In] string Name)
+		public static bool ClassNameIs(Borland.Delphi.TClass Self, [In] string Name)
 		{
 			return TObjectHelper.ClassNameIs(Self, Name);
 		}
 
 		[TMethod(4u)]
-		[return:TAliasType(typeof(Borland.Delphi.__na21253d601aa31a4612b438b))]
-		public static Borland.Delphi.__na21253d601aa31a4612b438b ClassParent(Borland.Delphi.__na21253d601aa31a4612b438b Self)
+		[return:TAliasType(typeof(Borland.Delphi.TClass))]
+		public static Borland.Delphi.TClass ClassParent(Borland.Delphi.TClass Self)
 		{
 			return TObjectHelper.ClassParent(Self);
 		}
 
 		[TMethod(4u)]
-		public static System.Type ClassInfo(Borland.Delphi.__na21253d601aa31a4612b438b Self)
+		public static System.Type ClassInfo(Borland.Delphi.TClass Self)
 		{
 			return TObjectHelper.ClassInfo(Self);
 		}
 
 		[TMethod(4u)]
-		public static bool InheritsFrom(Borland.Delphi.__na21253d601aa31a4612b438b Self, Borland.Delphi.__na21253d601aa31a4612b438b AClass)
+		public static bool InheritsFrom(Borland.Delphi.TClass Self, Borland.Delphi.TClass AClass)
 		{
 			return TObjectHelper.InheritsFrom(Self, AClass);
 		}
 
 		[TMethod(4u)]
-		public static System.Reflection.MemberInfo MethodAddress(Borland.Delphi.__na21253d601aa31a4612b438b Self, [In] string AName)
+		public static System.Reflection.MemberInfo MethodAddress(Borland.Delphi.TClass Self, [In] string AName)
 		{
 			return TObjectHelper.MethodAddress(Self, AName);
 		}
 
 		[TMethod(4u)]
-		public static string MethodName(Borland.Delphi.__na21253d601aa31a4612b438b Self, System.Reflection.MemberInfo ACode)
+		public static string MethodName(Borland.Delphi.TClass Self, System.Reflection.MemberInfo ACode)
 		{
 			return TObjectHelper.MethodName(Self, ACode);
 		}

@@ -59,7 +59,7 @@ namespace RPGcode
         {
         }
 
-        public TRPG(System.ComponentModel.Component AOwner, System.Int32 Dummy, Borland.Vcl.__n42ae3995bb5a27f8201ec102 CreateMode) : base(AOwner, Dummy, CreateMode)
+        public TRPG(System.ComponentModel.Component AOwner, System.Int32 Dummy, Borland.Vcl.TCreateMode CreateMode) : base(AOwner, Dummy, CreateMode)
         {
         }
 
@@ -82,7 +82,7 @@ namespace RPGcode
 
         public void ConsoleButtonClick(object Sender)
         {
-            if (Borland.Delphi.Units.System.__n5c13c701d68c16d38d30a747(ConsoleEdit.Text, "") != 0)
+            if (Borland.Delphi.Units.System.WStrCmp(ConsoleEdit.Text, "") != 0)
             {
                 ConsoleRichEdit.Lines.Add(ConsoleEdit.Text);
                 if (RPGcode.Units.RPGcode.CMode != 0)
@@ -105,25 +105,25 @@ namespace RPGcode
 
                 RPGcode.Units.RPGcode.CMode = 1;
                 RPGcode.Units.RPGcode.QList = 1;
-                ConsolePrompt(a.QArray[RPGcode.Units.RPGcode.QList - 1], 0);
+                ConsolePrompt(ObjectQuestions.QArray[RPGcode.Units.RPGcode.QList - 1], 0);
             }
             else if (RPGcode.Units.RPGcode.QList == 1)
             {
                 RPGcode.Units.RPGcode.Map.MapObjects[ArrayLength(RPGcode.Units.RPGcode.Map.MapObjects) - 1].Name = RPGcode.Units.RPGcode.CMessage;
                 RPGcode.Units.RPGcode.QList = RPGcode.Units.RPGcode.QList + 1;
-                ConsolePrompt(a.QArray[RPGcode.Units.RPGcode.QList - 1], 0);
+                ConsolePrompt(ObjectQuestions.QArray[RPGcode.Units.RPGcode.QList - 1], 0);
             }
             else if (RPGcode.Units.RPGcode.QList == 2)
             {
                 RPGcode.Units.RPGcode.Map.MapObjects[ArrayLength(RPGcode.Units.RPGcode.Map.MapObjects) - 1].Image = RPGcode.Units.RPGcode.CMessage;
                 RPGcode.Units.RPGcode.QList = RPGcode.Units.RPGcode.QList + 1;
-                ConsolePrompt(a.QArray[RPGcode.Units.RPGcode.QList - 1], 0);
+                ConsolePrompt(ObjectQuestions.QArray[RPGcode.Units.RPGcode.QList - 1], 0);
             }
             else if (RPGcode.Units.RPGcode.QList == 3)
             {
                 RPGcode.Units.RPGcode.Map.MapObjects[ArrayLength(RPGcode.Units.RPGcode.Map.MapObjects) - 1].Action = SysUtils.StrToInt(RPGcode.Units.RPGcode.CMessage);
                 RPGcode.Units.RPGcode.QList = RPGcode.Units.RPGcode.QList + 1;
-                ConsolePrompt(a.QArray[RPGcode.Units.RPGcode.QList - 1], 0);
+                ConsolePrompt(ObjectQuestions.QArray[RPGcode.Units.RPGcode.QList - 1], 0);
             }
             else if (RPGcode.Units.RPGcode.QList == 4)
             {
@@ -151,7 +151,7 @@ namespace RPGcode
             {
                 if (RPGcode.Units.RPGcode.Map.Warps[WarpIndex].Loc.X == RPGcode.Units.RPGcode.Party.Location.X && RPGcode.Units.RPGcode.Map.Warps[WarpIndex].Loc.Y == RPGcode.Units.RPGcode.Party.Location.Y)
                 {
-                    if (Borland.Delphi.Units.System.__n5c13c701d68c16d38d30a747(MEFileNameEdit.Text, "") == 0)
+                    if (Borland.Delphi.Units.System.WStrCmp(MEFileNameEdit.Text, "") == 0)
                     {
                         if (ArrayLength(RPGcode.Units.RPGcode.Map.Warps) == 1)
                         {
@@ -268,7 +268,7 @@ namespace RPGcode
             TItem tmpItem = RPGcode.Units.RPGcode.Party.Inventory[ARow];
             if (ACol == 1)
             {
-                if (Borland.Delphi.Units.System.__n5c13c701d68c16d38d30a747(tmpItem.ItemType, "Sword") == 0)
+                if (Borland.Delphi.Units.System.WStrCmp(tmpItem.ItemType, "Sword") == 0)
                 {
                     tmpIni = new TIniFile(
                         SysUtils.ExtractFilePath(Borland.Vcl.Units.Forms.Application.ExeName)
@@ -283,7 +283,7 @@ namespace RPGcode
                     );
                 }
 
-                if (Borland.Delphi.Units.System.__n5c13c701d68c16d38d30a747(tmpItem.ItemType, "Arrows") == 0)
+                if (Borland.Delphi.Units.System.WStrCmp(tmpItem.ItemType, "Arrows") == 0)
                 {
                     tmpIni = new TIniFile(
                         SysUtils.ExtractFilePath(Borland.Vcl.Units.Forms.Application.ExeName)
@@ -323,7 +323,7 @@ namespace RPGcode
             TItem tmpItem = new[] { tmpEqp.RHand, tmpEqp.LHand, tmpEqp.Head, tmpEqp.Body, tmpEqp.Arms, tmpEqp.Legs }[ARow];
             if (ACol == 1)
             {
-                if (Borland.Delphi.Units.System.__n5c13c701d68c16d38d30a747(tmpItem.ItemType, "Sword") == 0)
+                if (Borland.Delphi.Units.System.WStrCmp(tmpItem.ItemType, "Sword") == 0)
                 {
                     tmpIni = new TIniFile(
                         SysUtils.ExtractFilePath(Borland.Vcl.Units.Forms.Application.ExeName)
@@ -338,7 +338,7 @@ namespace RPGcode
                     );
                 }
 
-                if (Borland.Delphi.Units.System.__n5c13c701d68c16d38d30a747(tmpItem.ItemType, "Arrows") == 0)
+                if (Borland.Delphi.Units.System.WStrCmp(tmpItem.ItemType, "Arrows") == 0)
                 {
                     tmpIni = new TIniFile(
                         SysUtils.ExtractFilePath(Borland.Vcl.Units.Forms.Application.ExeName)
@@ -753,7 +753,7 @@ namespace RPGcode
                     );
                     PartyMember1RichEdit.SelAttributes.Style = TFontStyles.fsBold;
                     PartyMember1RichEdit.Lines.Add(
-                        Borland.Delphi.Units.System.__n433a4fb8f6cf7cb9320e9275(RPGcode.Units.RPGcode.Party.Character[0].CharInfo.Name)
+                        Borland.Delphi.Units.System.ShortStringToString(RPGcode.Units.RPGcode.Party.Character[0].CharInfo.Name)
                     );
                     PartyMember1RichEdit.Lines.Add(
                         RPGcode.Units.RPGcode.Party.Character[0].CharInfo.ChClass
@@ -780,7 +780,7 @@ namespace RPGcode
                         PartyMember2RichEdit.Visible = true;
                         PartyMember2RichEdit.Clear();
                         PartyMember2RichEdit.Lines.Add(
-                            Borland.Delphi.Units.System.__n433a4fb8f6cf7cb9320e9275(
+                            Borland.Delphi.Units.System.ShortStringToString(
                                 RPGcode.Units.RPGcode.Party.Character[1].CharInfo.Name
                             )
                         );
@@ -789,7 +789,7 @@ namespace RPGcode
                             PartyMember3RichEdit.Visible = true;
                             PartyMember3RichEdit.Clear();
                             PartyMember3RichEdit.Lines.Add(
-                                Borland.Delphi.Units.System.__n433a4fb8f6cf7cb9320e9275(
+                                Borland.Delphi.Units.System.ShortStringToString(
                                     RPGcode.Units.RPGcode.Party.Character[2].CharInfo.Name
                                 )
                             );
@@ -798,7 +798,7 @@ namespace RPGcode
                                 PartyMember4RichEdit.Visible = true;
                                 PartyMember4RichEdit.Clear();
                                 PartyMember4RichEdit.Lines.Add(
-                                    Borland.Delphi.Units.System.__n433a4fb8f6cf7cb9320e9275(
+                                    Borland.Delphi.Units.System.ShortStringToString(
                                         RPGcode.Units.RPGcode.Party.Character[3].CharInfo.Name
                                     )
                                 );
@@ -890,7 +890,7 @@ namespace RPGcode
                         );
                         CharacterRichEdit.SelAttributes.Style = TFontStyles.fsBold;
                         CharacterRichEdit.Lines.Add(
-                            Borland.Delphi.Units.System.__n433a4fb8f6cf7cb9320e9275(
+                            Borland.Delphi.Units.System.ShortStringToString(
                                 RPGcode.Units.RPGcode.Party.Character[SI - 1].CharInfo.Name
                             )
                         );

@@ -35,11 +35,11 @@ namespace Borland.Delphi
         public int Value;
     }
 
-    // TObject's metaclass (TClass).
-    public class __na21253d601aa31a4612b438b
+    // TObject's metaclass.
+    public class TClass
     {
         public RuntimeTypeHandle FInstanceTypeHandle;
-        public __na21253d601aa31a4612b438b FClassParent;
+        public TClass FClassParent;
         internal Type InstanceType => Type.GetTypeFromHandle(FInstanceTypeHandle);
     }
 
@@ -68,24 +68,24 @@ namespace Borland.Delphi
             Message = args[0];
         }
 
-        public static __na21253d601aa31a4612b438b ClassType(object Self)
+        public static TClass ClassType(object Self)
         {
-            return new __na21253d601aa31a4612b438b { FInstanceTypeHandle = Self.GetType().TypeHandle };
+            return new TClass { FInstanceTypeHandle = Self.GetType().TypeHandle };
         }
 
-        public static string ClassName(__na21253d601aa31a4612b438b Self) => Self.InstanceType.Name;
+        public static string ClassName(TClass Self) => Self.InstanceType.Name;
 
-        public static bool ClassNameIs(__na21253d601aa31a4612b438b Self, string Name) => string.Equals(Self.InstanceType.Name, Name, StringComparison.OrdinalIgnoreCase);
+        public static bool ClassNameIs(TClass Self, string Name) => string.Equals(Self.InstanceType.Name, Name, StringComparison.OrdinalIgnoreCase);
 
-        public static __na21253d601aa31a4612b438b ClassParent(__na21253d601aa31a4612b438b Self) => Self.FClassParent;
+        public static TClass ClassParent(TClass Self) => Self.FClassParent;
 
-        public static Type ClassInfo(__na21253d601aa31a4612b438b Self) => Self.InstanceType;
+        public static Type ClassInfo(TClass Self) => Self.InstanceType;
 
-        public static bool InheritsFrom(__na21253d601aa31a4612b438b Self, __na21253d601aa31a4612b438b AClass) => AClass.InstanceType.IsAssignableFrom(Self.InstanceType);
+        public static bool InheritsFrom(TClass Self, TClass AClass) => AClass.InstanceType.IsAssignableFrom(Self.InstanceType);
 
-        public static MemberInfo MethodAddress(__na21253d601aa31a4612b438b Self, string AName) => Self.InstanceType.GetMethod(AName);
+        public static MemberInfo MethodAddress(TClass Self, string AName) => Self.InstanceType.GetMethod(AName);
 
-        public static string MethodName(__na21253d601aa31a4612b438b Self, MemberInfo ACode) => ACode?.Name;
+        public static string MethodName(TClass Self, MemberInfo ACode) => ACode?.Name;
 
         public static object FieldAddress(object Self, string AName) => Self.GetType().GetField(AName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase);
     }
@@ -96,13 +96,13 @@ namespace Borland.Delphi.Units
     public sealed class System
     {
         // Delphi's string comparison: nil and '' are equal.
-        public static int __n5c13c701d68c16d38d30a747(string S1, string S2)
+        public static int WStrCmp(string S1, string S2)
         {
             return string.CompareOrdinal(S1 ?? "", S2 ?? "");
         }
 
         // A ShortString (length byte first) to a string.
-        public static string __n433a4fb8f6cf7cb9320e9275(byte[] S)
+        public static string ShortStringToString(byte[] S)
         {
             return global::System.Text.Encoding.Default.GetString(S, 1, global::System.Math.Min(S[0], S.Length - 1));
         }

@@ -13,23 +13,23 @@ using Borland.Delphi;
 
 namespace Borland.Vcl
 {
-    public enum __n42ae3995bb5a27f8201ec102 { }
+    public enum TCreateMode { }
 
     public class TForm : TWinControl
     {
         // TForm's metaclass (TFormClass).
-        public class __n5b1e0a34e8ae09a62a0eb5a3 : __na21253d601aa31a4612b438b
+        public class MetaTForm : TClass
         {
-            public static __n5b1e0a34e8ae09a62a0eb5a3 __nb235c1e93c71e7796b98d39c = new __n5b1e0a34e8ae09a62a0eb5a3();
+            public static MetaTForm Instance = new MetaTForm();
 
-            public __n5b1e0a34e8ae09a62a0eb5a3()
+            public MetaTForm()
             {
                 FInstanceTypeHandle = typeof(TForm).TypeHandle;
             }
 
-            public virtual object __n44d8890f883820620ec58307(Component AOwner) => new TForm(AOwner);
+            public virtual object Create(Component AOwner) => new TForm(AOwner);
 
-            public virtual object __n031d950c2947446590b0e203(Component AOwner, int Dummy, __n42ae3995bb5a27f8201ec102 CreateMode) => new TForm(AOwner, Dummy, CreateMode);
+            public virtual object CreateNew(Component AOwner, int Dummy, TCreateMode CreateMode) => new TForm(AOwner, Dummy, CreateMode);
         }
 
         private class Window : Form
@@ -49,7 +49,7 @@ namespace Borland.Vcl
         public TCloseEvent OnClose;
 
         // Made without the form file.
-        public TForm(Component AOwner, int Dummy, __n42ae3995bb5a27f8201ec102 CreateMode) : base(new Window())
+        public TForm(Component AOwner, int Dummy, TCreateMode CreateMode) : base(new Window())
         {
             ((Window)C).Vcl = this;
             Canvas.Bitmap = new Bitmap(1, 1);
@@ -195,9 +195,9 @@ namespace Borland.Vcl
         public void Initialize() { }
 
         // The first form made is the main form.
-        public void CreateForm(TForm.__n5b1e0a34e8ae09a62a0eb5a3 InstanceClass, ref object Reference)
+        public void CreateForm(TForm.MetaTForm InstanceClass, ref object Reference)
         {
-            Reference = InstanceClass.__n44d8890f883820620ec58307(this);
+            Reference = InstanceClass.Create(this);
             if (mainForm == null)
                 mainForm = (TForm)Reference;
         }

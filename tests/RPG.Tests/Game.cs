@@ -32,7 +32,7 @@ namespace RPG.Tests
             Directory.SetCurrentDirectory(Folder.Value);
             Borland.Vcl.Units.Forms.Application.Initialize();
             object form = RPGcode.Units.RPGcode.RPG;
-            Borland.Vcl.Units.Forms.Application.CreateForm(TRPG.b.m, ref form);
+            Borland.Vcl.Units.Forms.Application.CreateForm(TRPG.MetaTRPG.Instance, ref form);
             RPG = RPGcode.Units.RPGcode.RPG = (TRPG)form;
         }
 
