@@ -412,7 +412,7 @@ namespace RPGcode
         
         public void Free()
         {
-            TObjectHelper.Free((object)this);
+            TObjectHelper.Free(this);
         }
         
         public object FieldAddress(string AName)

@@ -689,7 +689,7 @@ namespace RPGcode
                     PartyRichEdit.Visible = true;
                     PartyRichEdit.Clear();
                     PartyRichEdit.Lines.Add(
-                        "Gold: " + SysUtils.IntToStr((int)(RPGcode.Units.RPGcode.Party.Gold))
+                        "Gold: " + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Gold)
                     );
                     PartyMember1Bevel.Visible = true;
                     PartyMember1HPProgressBar.Visible = true;
@@ -705,8 +705,8 @@ namespace RPGcode
                         255
                     );
                     PartyMember1HPProgressBar.Position = ((int)(System.Math.Round(
-                        (double)(uint)(RPGcode.Units.RPGcode.Party.Character[0].Attributes.HPQ)
-                            / (double)(uint)(RPGcode.Units.RPGcode.Party.Character[0].Attributes.HP)
+                        (double)RPGcode.Units.RPGcode.Party.Character[0].Attributes.HPQ
+                            / RPGcode.Units.RPGcode.Party.Character[0].Attributes.HP
                             * 100
                     )));
                     Borland.Vcl.Units.Windows.SendMessage(
@@ -716,8 +716,8 @@ namespace RPGcode
                         16711680
                     );
                     PartyMember1MPProgressBar.Position = ((int)(System.Math.Round(
-                        (uint)(RPGcode.Units.RPGcode.Party.Character[0].Attributes.MPQ)
-                            / ((uint)(RPGcode.Units.RPGcode.Party.Character[0].Attributes.MP) + 0.0001)
+                        RPGcode.Units.RPGcode.Party.Character[0].Attributes.MPQ
+                            / (RPGcode.Units.RPGcode.Party.Character[0].Attributes.MP + 0.0001)
                             * 100
                     )));
                     LevelXP =
@@ -729,7 +729,7 @@ namespace RPGcode
                         0
                     );
                     PartyMember1XPProgressBar.Position = ((int)(System.Math.Round(
-                        (double)(LevelXP - (long)RPGcode.Units.RPGcode.Party.Character[0].XP.ToNextLevel)
+                        (double)(LevelXP - RPGcode.Units.RPGcode.Party.Character[0].XP.ToNextLevel)
                         / LevelXP
                         * 100
                     )));
@@ -743,13 +743,13 @@ namespace RPGcode
                     PartyMember1RichEdit.SelAttributes.Style = TFontStyles.fsBold;
                     PartyMember1RichEdit.Lines.Add(
                         "HP: "
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[0].Attributes.HPQ)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[0].Attributes.HPQ)
                             + "/"
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[0].Attributes.HP)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[0].Attributes.HP)
                             + "   MP: "
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[0].Attributes.MPQ)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[0].Attributes.MPQ)
                             + "/"
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[0].Attributes.MP)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[0].Attributes.MP)
                     );
                     PartyMember1RichEdit.SelAttributes.Style = TFontStyles.fsBold;
                     PartyMember1RichEdit.Lines.Add(
@@ -761,18 +761,18 @@ namespace RPGcode
                             + RPGcode.Units.RPGcode.Party.Character[0].CharInfo.ChSubClass
                     );
                     PartyMember1RichEdit.Lines.Add(
-                        "Level " + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[0].Levels.Level)
+                        "Level " + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[0].Levels.Level)
                     );
                     PartyMember1RichEdit.Lines.Add(
                         "To Next Level: "
-                            + SysUtils.IntToStr((long)RPGcode.Units.RPGcode.Party.Character[0].XP.ToNextLevel)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[0].XP.ToNextLevel)
                     );
                     PartyMember1RichEdit.SelStart = 0;
                     PartyMember1RichEdit.SelLength =
                         ("HP: "
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[0].Attributes.HPQ)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[0].Attributes.HPQ)
                             + "/"
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[0].Attributes.HP))
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[0].Attributes.HP))
                             .Length;
                     PartyMember1RichEdit.SelAttributes.Color = TColor.clRed;
                     if (RPGcode.Units.RPGcode.Party.Members >= 2)
@@ -828,8 +828,8 @@ namespace RPGcode
                             255
                         );
                         CharacterHPProgressBar.Position = ((int)(System.Math.Round(
-                            (double)(uint)(RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HPQ)
-                                / (double)(uint)(RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HP)
+                            (double)RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HPQ
+                                / RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HP
                                 * 100
                         )));
                         Borland.Vcl.Units.Windows.SendMessage(
@@ -839,8 +839,8 @@ namespace RPGcode
                             16711680
                         );
                         CharacterMPProgressBar.Position = ((int)(System.Math.Round(
-                            (uint)(RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.MPQ)
-                                / ((uint)(RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.MP) + 0.0001)
+                            RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.MPQ
+                                / (RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.MP + 0.0001)
                                 * 100
                         )));
                         LevelXP =
@@ -854,7 +854,7 @@ namespace RPGcode
                             0
                         );
                         CharacterXPProgressBar.Position = ((int)(System.Math.Round(
-                            (double)(LevelXP - (long)RPGcode.Units.RPGcode.Party.Character[SI - 1].XP.ToNextLevel)
+                            (double)(LevelXP - RPGcode.Units.RPGcode.Party.Character[SI - 1].XP.ToNextLevel)
                             / LevelXP
                             * 100
                         )));
@@ -873,19 +873,19 @@ namespace RPGcode
                         CharacterRichEdit.Lines.Add(
                             "HP: "
                                 + SysUtils.IntToStr(
-                                    (int)RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HPQ
+                                    RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HPQ
                                 )
                                 + "/"
                                 + SysUtils.IntToStr(
-                                    (int)RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HP
+                                    RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HP
                                 )
                                 + "   MP: "
                                 + SysUtils.IntToStr(
-                                    (int)RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.MPQ
+                                    RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.MPQ
                                 )
                                 + "/"
                                 + SysUtils.IntToStr(
-                                    (int)RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.MP
+                                    RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.MP
                                 )
                         );
                         CharacterRichEdit.SelAttributes.Style = TFontStyles.fsBold;
@@ -902,24 +902,24 @@ namespace RPGcode
                         CharacterRichEdit.Lines.Add(
                             "Level "
                                 + SysUtils.IntToStr(
-                                    (int)RPGcode.Units.RPGcode.Party.Character[SI - 1].Levels.Level
+                                    RPGcode.Units.RPGcode.Party.Character[SI - 1].Levels.Level
                                 )
                         );
                         CharacterRichEdit.Lines.Add(
                             "To Next Level: "
                                 + SysUtils.IntToStr(
-                                    (long)RPGcode.Units.RPGcode.Party.Character[SI - 1].XP.ToNextLevel
+                                    RPGcode.Units.RPGcode.Party.Character[SI - 1].XP.ToNextLevel
                                 )
                         );
                         CharacterRichEdit.SelStart = 0;
                         CharacterRichEdit.SelLength =
                             ("HP: "
                                 + SysUtils.IntToStr(
-                                    (int)RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HPQ
+                                    RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HPQ
                                 )
                                 + "/"
                                 + SysUtils.IntToStr(
-                                    (int)RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HP
+                                    RPGcode.Units.RPGcode.Party.Character[SI - 1].Attributes.HP
                                 ))
                                 .Length;
                         CharacterRichEdit.SelAttributes.Color = TColor.clRed;
@@ -1020,90 +1020,90 @@ namespace RPGcode
             CharacterListBox.Clear();
             withVar = CharacterListBox.Items;
             withVar.Add(
-                "Level:\t" + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Levels.Level)
+                "Level:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Levels.Level)
             );
             withVar.Add(
                 "Unassigned Levels:\t"
-                    + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].LUnassigned)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].LUnassigned)
             );
             withVar.Add(
-                "Knight:\t" + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Knight)
+                "Knight:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Knight)
             );
             withVar.Add(
-                "Ninja:\t" + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Ninja)
+                "Ninja:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Ninja)
             );
             withVar.Add(
-                "Archer:\t" + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Archer)
+                "Archer:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Archer)
             );
             withVar.Add(
-                "Thief:\t" + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Thief)
+                "Thief:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Thief)
             );
             withVar.Add(
-                "White:\t" + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].White)
+                "White:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].White)
             );
             withVar.Add(
-                "Black:\t" + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Black)
+                "Black:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Black)
             );
             withVar.Add(
                 "Total XP:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].XP.Total)
             );
             withVar.Add(
                 "XP to Level:\t"
-                    + SysUtils.IntToStr((long)RPGcode.Units.RPGcode.Party.Character[i - 1].XP.ToNextLevel)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].XP.ToNextLevel)
             );
             withVar.Add(
                 "Unassigned XP:\t"
-                    + SysUtils.IntToStr((long)RPGcode.Units.RPGcode.Party.Character[i - 1].XPUnassigned)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].XPUnassigned)
             );
             withVar.Add(
                 "HP:\t"
-                    + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.HP)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.HP)
             );
             withVar.Add(
                 "MP:\t"
-                    + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.MP)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.MP)
             );
             withVar.Add(
                 "Strength:\t"
-                    + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Strength)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Strength)
             );
             withVar.Add(
                 "Coordination:\t"
                     + SysUtils.IntToStr(
-                        (int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Coordination
+                        RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Coordination
                     )
             );
             withVar.Add(
                 "Focus:\t"
-                    + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Focus)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Focus)
             );
             withVar.Add(
                 "Agility:\t"
-                    + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Agility)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Agility)
             );
             withVar.Add(
                 "Quickness:\t"
                     + SysUtils.IntToStr(
-                        (int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Quickness
+                        RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Quickness
                     )
             );
             withVar.Add(
                 "RFire:\t"
-                    + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.RFire)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.RFire)
             );
             withVar.Add(
                 "RIce:\t"
-                    + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.RIce)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.RIce)
             );
             withVar.Add(
                 "RLightning:\t"
                     + SysUtils.IntToStr(
-                        (int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.RLightning
+                        RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.RLightning
                     )
             );
             withVar.Add(
                 "REarth:\t"
-                    + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.REarth)
+                    + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.REarth)
             );
             CharacterListBox.ItemIndex = OldIndex;
         }
@@ -1119,7 +1119,7 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "Level: "
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Knight)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Knight)
                             + "   ["
                             + RPGcode.Units.RPGcode.Party.Character[i - 1].LevelPercent(
                     RPGcode.Units.RPGcode.Party.Character[i - 1].Knight, RPGcode.Units.RPGcode.Party.Character[i - 1].Levels.Level
@@ -1133,7 +1133,7 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "Level: "
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Ninja)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Ninja)
                             + "   ["
                             + RPGcode.Units.RPGcode.Party.Character[i - 1].LevelPercent(
                     RPGcode.Units.RPGcode.Party.Character[i - 1].Ninja, RPGcode.Units.RPGcode.Party.Character[i - 1].Levels.Level
@@ -1147,7 +1147,7 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "Level: "
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Archer)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Archer)
                             + "   ["
                             + RPGcode.Units.RPGcode.Party.Character[i - 1].LevelPercent(
                     RPGcode.Units.RPGcode.Party.Character[i - 1].Archer, RPGcode.Units.RPGcode.Party.Character[i - 1].Levels.Level
@@ -1161,7 +1161,7 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "Level: "
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Thief)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Thief)
                             + "   ["
                             + RPGcode.Units.RPGcode.Party.Character[i - 1].LevelPercent(
                     RPGcode.Units.RPGcode.Party.Character[i - 1].Thief, RPGcode.Units.RPGcode.Party.Character[i - 1].Levels.Level
@@ -1175,7 +1175,7 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "Level: "
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].White)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].White)
                             + "   ["
                             + RPGcode.Units.RPGcode.Party.Character[i - 1].LevelPercent(
                     RPGcode.Units.RPGcode.Party.Character[i - 1].White, RPGcode.Units.RPGcode.Party.Character[i - 1].Levels.Level
@@ -1189,7 +1189,7 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "Level: "
-                            + SysUtils.IntToStr((int)RPGcode.Units.RPGcode.Party.Character[i - 1].Black)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Black)
                             + "   ["
                             + RPGcode.Units.RPGcode.Party.Character[i - 1].LevelPercent(
                     RPGcode.Units.RPGcode.Party.Character[i - 1].Black, RPGcode.Units.RPGcode.Party.Character[i - 1].Levels.Level
@@ -1203,15 +1203,14 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
-                            + SysUtils.IntToStr((long)RPGcode.Units.RPGcode.Party.Character[i - 1].HP)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].HP)
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].HP
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].HP
+                                )
                             )
                     );
                     break;
@@ -1221,15 +1220,14 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
-                            + SysUtils.IntToStr((long)RPGcode.Units.RPGcode.Party.Character[i - 1].MP)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].MP)
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].MP
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].MP
+                                )
                             )
                     );
                     break;
@@ -1240,16 +1238,15 @@ namespace RPGcode
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
                             + SysUtils.IntToStr(
-                                (long)RPGcode.Units.RPGcode.Party.Character[i - 1].Strength
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].Strength
                             )
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].Strength
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].Strength
+                                )
                             )
                     );
                     break;
@@ -1260,16 +1257,15 @@ namespace RPGcode
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
                             + SysUtils.IntToStr(
-                                (long)RPGcode.Units.RPGcode.Party.Character[i - 1].Coordination
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].Coordination
                             )
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].Coordination
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].Coordination
+                                )
                             )
                     );
                     break;
@@ -1279,15 +1275,14 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
-                            + SysUtils.IntToStr((long)RPGcode.Units.RPGcode.Party.Character[i - 1].Focus)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Focus)
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].Focus
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].Focus
+                                )
                             )
                     );
                     break;
@@ -1297,15 +1292,14 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
-                            + SysUtils.IntToStr((long)RPGcode.Units.RPGcode.Party.Character[i - 1].Agility)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Agility)
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].Agility
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].Agility
+                                )
                             )
                     );
                     break;
@@ -1316,16 +1310,15 @@ namespace RPGcode
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
                             + SysUtils.IntToStr(
-                                (long)RPGcode.Units.RPGcode.Party.Character[i - 1].Quickness
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].Quickness
                             )
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].Quickness
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].Quickness
+                                )
                             )
                     );
                     break;
@@ -1335,15 +1328,14 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
-                            + SysUtils.IntToStr((long)RPGcode.Units.RPGcode.Party.Character[i - 1].RFire)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].RFire)
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].RFire
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].RFire
+                                )
                             )
                     );
                     break;
@@ -1353,15 +1345,14 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
-                            + SysUtils.IntToStr((long)RPGcode.Units.RPGcode.Party.Character[i - 1].RIce)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].RIce)
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].RIce
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].RIce
+                                )
                             )
                     );
                     break;
@@ -1372,16 +1363,15 @@ namespace RPGcode
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
                             + SysUtils.IntToStr(
-                                (long)RPGcode.Units.RPGcode.Party.Character[i - 1].RLightning
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].RLightning
                             )
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].RLightning
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].RLightning
+                                )
                             )
                     );
                     break;
@@ -1391,15 +1381,14 @@ namespace RPGcode
                     CharacterLBRichEdit.SelAttributes.Style = default(TFontStyles);
                     CharacterLBRichEdit.Lines.Add(
                         "XP Spent: "
-                            + SysUtils.IntToStr((long)RPGcode.Units.RPGcode.Party.Character[i - 1].REarth)
+                            + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].REarth)
                     );
                     CharacterLBRichEdit.Lines.Add(
                         "To Next Level: "
                             + SysUtils.IntToStr(
-                                (long)
-                                    RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
-                                        RPGcode.Units.RPGcode.Party.Character[i - 1].REarth
-                                    )
+                                RPGcode.Units.RPGcode.Party.Character[i - 1].NextAttributeLevelXP(
+                                    RPGcode.Units.RPGcode.Party.Character[i - 1].REarth
+                                )
                             )
                     );
                     break;
