@@ -52,13 +52,12 @@ namespace RPGcode
 					S = "Character" + SysUtils.IntToStr(I);
 					
 					{
-						ref byte[] Arr = ref CharInfo.Name;
 						byte[] Buffer = new byte[256];
 						byte[] Bytes = System.Text.Encoding.Default.GetBytes(tempIni.ReadString(S, "Name", ""));
 						int Len = System.Math.Min(Bytes.Length, 24);
 						Buffer[0] = (byte)Len;
 						System.Array.Copy(Bytes, 0, Buffer, 1, Len);
-						System.Array.Copy(Buffer, 0, Arr, 0, 25);
+						System.Array.Copy(Buffer, 0, CharInfo.Name, 0, 25);
 					}
 
 					CharInfo.Image = tempIni.ReadInteger(S, "Image", 0);

@@ -95,13 +95,7 @@ namespace RPGcode
         {
             if (RPGcode.Units.RPGcode.QList == 0)
             {
-                {
-                    var withVar = RPGcode.Units.RPGcode.Map;
-                    var tempVar = new TMapObject[ArrayLength(withVar.MapObjects) + 1];
-                    if (withVar.MapObjects != null)
-                        System.Array.Copy(withVar.MapObjects, tempVar, withVar.MapObjects.Length);
-                    withVar.MapObjects = tempVar;
-                }
+                System.Array.Resize(ref RPGcode.Units.RPGcode.Map.MapObjects, ArrayLength(RPGcode.Units.RPGcode.Map.MapObjects) + 1);
 
                 RPGcode.Units.RPGcode.CMode = 1;
                 RPGcode.Units.RPGcode.QList = 1;
@@ -169,10 +163,7 @@ namespace RPGcode
                                 RPGcode.Units.RPGcode.Map.Warps[i].DestLoc.Y = RPGcode.Units.RPGcode.Map.Warps[i + 1].DestLoc.Y;
                             }
 
-                            var withVar = RPGcode.Units.RPGcode.Map;
-                            var tempVar = new TWarp[ArrayLength(withVar.Warps) - 1];
-                            System.Array.Copy(withVar.Warps, tempVar, tempVar.Length);
-                            withVar.Warps = tempVar;
+                            System.Array.Resize(ref RPGcode.Units.RPGcode.Map.Warps, ArrayLength(RPGcode.Units.RPGcode.Map.Warps) - 1);
                         }
                     }
                     else
@@ -186,13 +177,7 @@ namespace RPGcode
                 }
             }
 
-            {
-                var withVar = RPGcode.Units.RPGcode.Map;
-                var tempVar = new TWarp[ArrayLength(withVar.Warps) + 1];
-                if (withVar.Warps != null)
-                    System.Array.Copy(withVar.Warps, tempVar, withVar.Warps.Length);
-                withVar.Warps = tempVar;
-            }
+            System.Array.Resize(ref RPGcode.Units.RPGcode.Map.Warps, ArrayLength(RPGcode.Units.RPGcode.Map.Warps) + 1);
             RPGcode.Units.RPGcode.Map.Warps[ArrayLength(RPGcode.Units.RPGcode.Map.Warps) - 1].Loc.X = RPGcode.Units.RPGcode.Party.Location.X;
             RPGcode.Units.RPGcode.Map.Warps[ArrayLength(RPGcode.Units.RPGcode.Map.Warps) - 1].Loc.Y = RPGcode.Units.RPGcode.Party.Location.Y;
             RPGcode.Units.RPGcode.Map.Warps[ArrayLength(RPGcode.Units.RPGcode.Map.Warps) - 1].DestMap = MEFileNameEdit.Text;
@@ -300,11 +285,8 @@ namespace RPGcode
             }
             else if (ACol == 2)
             {
-                {
-                    var withVar2 = InventoryStringGrid.Canvas;
-                    withVar2.TextOut(Rect.Left + 2, Rect.Top, tmpItem.Name);
-                    withVar2.TextOut(Rect.Left + 2, Rect.Top + 15, tmpItem.ItemType);
-                }
+                InventoryStringGrid.Canvas.TextOut(Rect.Left + 2, Rect.Top, tmpItem.Name);
+                InventoryStringGrid.Canvas.TextOut(Rect.Left + 2, Rect.Top + 15, tmpItem.ItemType);
             }
 
             if (tmpIni != null)
@@ -355,11 +337,8 @@ namespace RPGcode
             }
             else if (ACol == 2)
             {
-                {
-                    var withVar2 = EquipmentStringGrid.Canvas;
-                    withVar2.TextOut(Rect.Left + 2, Rect.Top, tmpItem.Name);
-                    withVar2.TextOut(Rect.Left + 2, Rect.Top + 15, tmpItem.ItemType);
-                }
+                EquipmentStringGrid.Canvas.TextOut(Rect.Left + 2, Rect.Top, tmpItem.Name);
+                EquipmentStringGrid.Canvas.TextOut(Rect.Left + 2, Rect.Top + 15, tmpItem.ItemType);
             }
 
             if (tmpIni != null)
@@ -1474,12 +1453,9 @@ namespace RPGcode
 
         public void OutputItemInfoRichEdit(int Item)
         {
-            {
-                var withVar = ItemInfoRichEdit;
-                withVar.Clear();
-                withVar.Lines.Add("Name:");
-                withVar.Lines.Add("Type:");
-            }
+            ItemInfoRichEdit.Clear();
+            ItemInfoRichEdit.Lines.Add("Name:");
+            ItemInfoRichEdit.Lines.Add("Type:");
         }
 
         public void EquipmentStringGridClick(object Sender)
