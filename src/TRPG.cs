@@ -432,35 +432,35 @@ namespace RPGcode
             TRect Rect,
             TOwnerDrawState State
             ) {
-            TCanvas withVar;
+            TCanvas ListCanvas;
             var tabs = new[] { 0, 100 };
             {
-                withVar = CharacterListBox.Canvas;
+                ListCanvas = CharacterListBox.Canvas;
                 if (Index == 0 || Index == 1 || (Index >= 8 && Index <= 10))
                 {
-                    withVar.Brush.Color = TColor.clSilver;
-                    withVar.Font.Style = TFontStyles.fsBold;
+                    ListCanvas.Brush.Color = TColor.clSilver;
+                    ListCanvas.Font.Style = TFontStyles.fsBold;
                     if (Index == 1 || Index == 10)
-                        withVar.Font.Color = TColor.clGreen;
+                        ListCanvas.Font.Color = TColor.clGreen;
                     else
-                        withVar.Font.Color = TColor.clMaroon;
+                        ListCanvas.Font.Color = TColor.clMaroon;
                 }
                 else if (Index == CharacterListBox.ItemIndex)
                 {
-                    withVar.Brush.Color = TColor.clYellow;
-                    withVar.Font.Color = TColor.clBlack;
+                    ListCanvas.Brush.Color = TColor.clYellow;
+                    ListCanvas.Font.Color = TColor.clBlack;
                 }
                 else if (Index >= 2 && Index <= 7)
                 {
-                    withVar.Brush.Color = TColor.clMoneyGreen;
+                    ListCanvas.Brush.Color = TColor.clMoneyGreen;
                 }
                 else if (Index >= 11)
                 {
-                    withVar.Brush.Color = TColor.clSkyBlue;
+                    ListCanvas.Brush.Color = TColor.clSkyBlue;
                 }
 
-                withVar.Brush.Style = TBrushStyle.bsSolid;
-                withVar.FillRect(Rect);
+                ListCanvas.Brush.Style = TBrushStyle.bsSolid;
+                ListCanvas.FillRect(Rect);
                 string itemText = CharacterListBox.Items.get_Strings(Index);
                 Borland.Vcl.Units.Windows.TabbedTextOut(
                     CharacterListBox.Canvas.Handle,
@@ -994,93 +994,93 @@ namespace RPGcode
 
         public void OutputCharacterListBox(int i)
         {
-            TStrings withVar;
+            TStrings Items;
             int OldIndex = CharacterListBox.ItemIndex;
             CharacterListBox.Clear();
-            withVar = CharacterListBox.Items;
-            withVar.Add(
+            Items = CharacterListBox.Items;
+            Items.Add(
                 "Level:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Levels.Level)
             );
-            withVar.Add(
+            Items.Add(
                 "Unassigned Levels:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].LUnassigned)
             );
-            withVar.Add(
+            Items.Add(
                 "Knight:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Knight)
             );
-            withVar.Add(
+            Items.Add(
                 "Ninja:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Ninja)
             );
-            withVar.Add(
+            Items.Add(
                 "Archer:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Archer)
             );
-            withVar.Add(
+            Items.Add(
                 "Thief:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Thief)
             );
-            withVar.Add(
+            Items.Add(
                 "White:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].White)
             );
-            withVar.Add(
+            Items.Add(
                 "Black:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Black)
             );
-            withVar.Add(
+            Items.Add(
                 "Total XP:\t" + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].XP.Total)
             );
-            withVar.Add(
+            Items.Add(
                 "XP to Level:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].XP.ToNextLevel)
             );
-            withVar.Add(
+            Items.Add(
                 "Unassigned XP:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].XPUnassigned)
             );
-            withVar.Add(
+            Items.Add(
                 "HP:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.HP)
             );
-            withVar.Add(
+            Items.Add(
                 "MP:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.MP)
             );
-            withVar.Add(
+            Items.Add(
                 "Strength:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Strength)
             );
-            withVar.Add(
+            Items.Add(
                 "Coordination:\t"
                     + SysUtils.IntToStr(
                         RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Coordination
                     )
             );
-            withVar.Add(
+            Items.Add(
                 "Focus:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Focus)
             );
-            withVar.Add(
+            Items.Add(
                 "Agility:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Agility)
             );
-            withVar.Add(
+            Items.Add(
                 "Quickness:\t"
                     + SysUtils.IntToStr(
                         RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.Quickness
                     )
             );
-            withVar.Add(
+            Items.Add(
                 "RFire:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.RFire)
             );
-            withVar.Add(
+            Items.Add(
                 "RIce:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.RIce)
             );
-            withVar.Add(
+            Items.Add(
                 "RLightning:\t"
                     + SysUtils.IntToStr(
                         RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.RLightning
                     )
             );
-            withVar.Add(
+            Items.Add(
                 "REarth:\t"
                     + SysUtils.IntToStr(RPGcode.Units.RPGcode.Party.Character[i - 1].Attributes.REarth)
             );
@@ -1384,45 +1384,45 @@ namespace RPGcode
             else
             {
                 {
-                    var withVar = RPGcode.Units.RPGcode.Party.Character[TI - 1];
+                    var tmpChar = RPGcode.Units.RPGcode.Party.Character[TI - 1];
                     switch (II)
                     {
                         case 11:
-                            if ( !(withVar.XPUnassigned < withVar.NextAttributeLevelXP(withVar.HP)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned < tmpChar.NextAttributeLevelXP(tmpChar.HP)) ) CharacterRaiseButton.Enabled = true;
                             break;
                         case 12:
-                            if ( !(withVar.XPUnassigned < withVar.NextAttributeLevelXP(withVar.MP)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned < tmpChar.NextAttributeLevelXP(tmpChar.MP)) ) CharacterRaiseButton.Enabled = true;
                             break;
                         case 13:
-                            if ( !(withVar.XPUnassigned
-                                    < withVar.NextAttributeLevelXP(withVar.Strength)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned
+                                    < tmpChar.NextAttributeLevelXP(tmpChar.Strength)) ) CharacterRaiseButton.Enabled = true;
                             break;
                         case 14:
-                            if ( !(withVar.XPUnassigned
-                                    < withVar.NextAttributeLevelXP(withVar.Coordination)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned
+                                    < tmpChar.NextAttributeLevelXP(tmpChar.Coordination)) ) CharacterRaiseButton.Enabled = true;
                             break;
                         case 15:
-                            if ( !(withVar.XPUnassigned < withVar.NextAttributeLevelXP(withVar.Focus)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned < tmpChar.NextAttributeLevelXP(tmpChar.Focus)) ) CharacterRaiseButton.Enabled = true;
                             break;
                         case 16:
-                            if ( !(withVar.XPUnassigned < withVar.NextAttributeLevelXP(withVar.Agility)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned < tmpChar.NextAttributeLevelXP(tmpChar.Agility)) ) CharacterRaiseButton.Enabled = true;
                             break;
                         case 17:
-                            if ( !(withVar.XPUnassigned
-                                    < withVar.NextAttributeLevelXP(withVar.Quickness)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned
+                                    < tmpChar.NextAttributeLevelXP(tmpChar.Quickness)) ) CharacterRaiseButton.Enabled = true;
                             break;
                         case 18:
-                            if ( !(withVar.XPUnassigned < withVar.NextAttributeLevelXP(withVar.RFire)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned < tmpChar.NextAttributeLevelXP(tmpChar.RFire)) ) CharacterRaiseButton.Enabled = true;
                             break;
                         case 19:
-                            if ( !(withVar.XPUnassigned < withVar.NextAttributeLevelXP(withVar.RIce)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned < tmpChar.NextAttributeLevelXP(tmpChar.RIce)) ) CharacterRaiseButton.Enabled = true;
                             break;
                         case 20:
-                            if ( !(withVar.XPUnassigned
-                                    < withVar.NextAttributeLevelXP(withVar.RLightning)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned
+                                    < tmpChar.NextAttributeLevelXP(tmpChar.RLightning)) ) CharacterRaiseButton.Enabled = true;
                             break;
                         case 21:
-                            if ( !(withVar.XPUnassigned < withVar.NextAttributeLevelXP(withVar.REarth)) ) CharacterRaiseButton.Enabled = true;
+                            if ( !(tmpChar.XPUnassigned < tmpChar.NextAttributeLevelXP(tmpChar.REarth)) ) CharacterRaiseButton.Enabled = true;
                             break;
                     }
                 }
