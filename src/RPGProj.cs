@@ -173,10 +173,8 @@ namespace RPGProj.Units
         public static void Main()
         {
             Borland.Vcl.Units.Forms.Application.Initialize();
-            Borland.Vcl.TApplication application = Borland.Vcl.Units.Forms.Application;
-            RPGcode.TRPG.MetaTRPG formClass = RPGcode.TRPG.MetaTRPG.Instance;
             object form = RPGcode.Units.RPGcode.RPG;
-            application.CreateForm(formClass, ref form);
+            Borland.Vcl.Units.Forms.Application.CreateForm(RPGcode.TRPG.MetaTRPG.Instance, ref form);
             RPGcode.Units.RPGcode.RPG = form as RPGcode.TRPG;
             Borland.Vcl.Units.Forms.Application.Run();
         }
