@@ -67,24 +67,24 @@ namespace RPGcode
             Screen.Canvas.CopyRect(Grid, Buffer.Canvas, Source);
             
             if (RPGcode.Units.RPGcode.RPG.MEEnableCheckBox.Checked == false) {
-                string Command = "";
+                string Sprite = "";
                 switch (RPGcode.Units.RPGcode.Party.Dir) {
                     case TDir.dLEFT: 
-                        Command = "CharL";
+                        Sprite = "CharL";
                         break;
                     case TDir.dUP: 
-                        Command = "CharU";
+                        Sprite = "CharU";
                         break;
                     case TDir.dRIGHT: 
-                        Command = "CharR";
+                        Sprite = "CharR";
                         break;
                     case TDir.dDOWN: 
-                        Command = "CharD";
+                        Sprite = "CharD";
                         break;
                 }
                 
-                TempBitmap.LoadFromFile("Images\\Sprites\\" + Command + ".bmp");
-                TempBitmapMask.LoadFromFile("Images\\Sprites\\" + Command + "Mask.bmp");
+                TempBitmap.LoadFromFile("Images\\Sprites\\" + Sprite + ".bmp");
+                TempBitmapMask.LoadFromFile("Images\\Sprites\\" + Sprite + "Mask.bmp");
             } else {
                 TempBitmap.LoadFromFile("Images\\Sprites\\ME.bmp");
                 TempBitmapMask.LoadFromFile("Images\\Sprites\\MEMask.bmp");
