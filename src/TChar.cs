@@ -79,28 +79,47 @@ namespace RPGcode
             return ClassLevel * 100 / Level;
         }
         
+        // An unassigned level goes onto a class, when there is one.
+        private void AssignLevel(ref ushort ClassLevel, ushort Amount)
+        {
+            if (Amount > Levels.Unassigned)
+                return;
+            ClassLevel += Amount;
+            Calculate();
+        }
+        
+        // Unassigned XP goes onto an attribute, when there is that much.
+        private void AssignXP(ref uint AttributeXP, uint Amount)
+        {
+            if (Amount > XP.Unassigned)
+                return;
+            XP.Unassigned -= Amount;
+            AttributeXP += Amount;
+            Calculate();
+        }
+        
         public ushort LUnassigned { get { return Levels.Unassigned; } }
         
-        public ushort Knight { get { return Levels.Knight; } set { if (value > Levels.Unassigned) return; Levels.Knight += value; Calculate(); } }
-        public ushort Ninja { get { return Levels.Ninja; } set { if (value > Levels.Unassigned) return; Levels.Ninja += value; Calculate(); } }
-        public ushort Archer { get { return Levels.Archer; } set { if (value > Levels.Unassigned) return; Levels.Archer += value; Calculate(); } }
-        public ushort Thief { get { return Levels.Thief; } set { if (value > Levels.Unassigned) return; Levels.Thief += value; Calculate(); } }
-        public ushort White { get { return Levels.White; } set { if (value > Levels.Unassigned) return; Levels.White += value; Calculate(); } }
-        public ushort Black { get { return Levels.Black; } set { if (value > Levels.Unassigned) return; Levels.Black += value; Calculate(); } }
+        public ushort Knight { get { return Levels.Knight; } set { AssignLevel(ref Levels.Knight, value); } }
+        public ushort Ninja { get { return Levels.Ninja; } set { AssignLevel(ref Levels.Ninja, value); } }
+        public ushort Archer { get { return Levels.Archer; } set { AssignLevel(ref Levels.Archer, value); } }
+        public ushort Thief { get { return Levels.Thief; } set { AssignLevel(ref Levels.Thief, value); } }
+        public ushort White { get { return Levels.White; } set { AssignLevel(ref Levels.White, value); } }
+        public ushort Black { get { return Levels.Black; } set { AssignLevel(ref Levels.Black, value); } }
         
         public uint XPUnassigned { get { return XP.Unassigned; } set { XP.Unassigned += value; Calculate(); } }
         
-        public uint HP { get { return XP.HP; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.HP += value; Calculate(); } }
-        public uint MP { get { return XP.MP; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.MP += value; Calculate(); } }
-        public uint Strength { get { return XP.Strength; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.Strength += value; Calculate(); } }
-        public uint Coordination { get { return XP.Coordination; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.Coordination += value; Calculate(); } }
-        public uint Focus { get { return XP.Focus; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.Focus += value; Calculate(); } }
-        public uint Agility { get { return XP.Agility; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.Agility += value; Calculate(); } }
-        public uint Quickness { get { return XP.Quickness; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.Quickness += value; Calculate(); } }
-        public uint RFire { get { return XP.RFire; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.RFire += value; Calculate(); } }
-        public uint RIce { get { return XP.RIce; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.RIce += value; Calculate(); } }
-        public uint RLightning { get { return XP.RLightning; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.RLightning += value; Calculate(); } }
-        public uint REarth { get { return XP.REarth; } set { if (value > XP.Unassigned) return; XP.Unassigned -= value; XP.REarth += value; Calculate(); } }
+        public uint HP { get { return XP.HP; } set { AssignXP(ref XP.HP, value); } }
+        public uint MP { get { return XP.MP; } set { AssignXP(ref XP.MP, value); } }
+        public uint Strength { get { return XP.Strength; } set { AssignXP(ref XP.Strength, value); } }
+        public uint Coordination { get { return XP.Coordination; } set { AssignXP(ref XP.Coordination, value); } }
+        public uint Focus { get { return XP.Focus; } set { AssignXP(ref XP.Focus, value); } }
+        public uint Agility { get { return XP.Agility; } set { AssignXP(ref XP.Agility, value); } }
+        public uint Quickness { get { return XP.Quickness; } set { AssignXP(ref XP.Quickness, value); } }
+        public uint RFire { get { return XP.RFire; } set { AssignXP(ref XP.RFire, value); } }
+        public uint RIce { get { return XP.RIce; } set { AssignXP(ref XP.RIce, value); } }
+        public uint RLightning { get { return XP.RLightning; } set { AssignXP(ref XP.RLightning, value); } }
+        public uint REarth { get { return XP.REarth; } set { AssignXP(ref XP.REarth, value); } }
         
         public RPGcode.TItem RHand { set { Equipment.RHand = value; } }
         public RPGcode.TItem LHand { set { Equipment.LHand = value; } }
